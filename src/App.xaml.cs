@@ -16,8 +16,9 @@ namespace _2020Election
 		{
 			InitializeComponent();
 
-            // Base address passed to Title.LoadTitles on every language change.
-            api_url = "https://api.example:8443/";
+            // Base address passed to Title.LoadTitles on every language change; the API_URL
+            // setting points it at another service, such as one on this machine.
+            api_url = Environment.GetEnvironmentVariable("API_URL") ?? "https://api.example:8443/";
 
             MainPage = new AppShell();
         }

@@ -98,7 +98,7 @@ public partial class ContentsPage : ContentPage
 		// Title is assigned before Contents, so the heading and buttons update before the body is
 		// rebuilt.
 		Title = await Title.LoadTitle(App.api_url, TitleID, lang);
-		Contents = await Content.LoadContents(App.api_url, TitleID, lang);
+		Contents = await Models.Content.LoadContents(App.api_url, TitleID, lang);
 	}
     private async Task LoadTitleData()
 	{

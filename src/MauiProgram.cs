@@ -1,5 +1,7 @@
 using _2020Election.Controls;
+#if ANDROID
 using _2020Election.Platforms.Android;
+#endif
 using Microsoft.Maui.Handlers;
 
 namespace _2020Election
@@ -25,7 +27,9 @@ namespace _2020Election
                 .UseMauiApp<App>()
                 .ConfigureMauiHandlers(handlers =>
             {
+#if ANDROID
                 handlers.AddHandler(typeof(JustifiedLabel), typeof(JustifiedLabelHandler));
+#endif
             });
 
             return builder.Build();
