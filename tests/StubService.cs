@@ -1,0 +1,24 @@
+// Starts the stub service on a free loopback port and points the app's API_URL at it. The app's
+// state is static, so every test that uses it is in this one collection and none runs in parallel.
+using Microsoft.AspNetCore.Builder;
+
+namespace _2020Election.Tests;
+
+public sealed class StubService : IAsyncLifetime
+{
+    readonly WebApplication api = StubApi.Build(["--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default", "Warning"]);
+
+    public string Url { get; private set; } = "";
+
+    public async Task InitializeAsync()
+    {
+        await api.StartAsync();
+        Url = api.Urls.First() + "/";
+        Environment.SetEnvironmentVariable("API_URL", Url);
+    }
+
+    public Task DisposeAsync() => api.StopAsync();
+}
+
+[CollectionDefinition("app")]
+public sealed class AppCollection : ICollectionFixture<StubService>;
