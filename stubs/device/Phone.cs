@@ -4,6 +4,7 @@
 // Start: API_URL=http://127.0.0.1:5080/ dotnet run --project stubs/device
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Net;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
@@ -28,22 +29,17 @@ public sealed class Phone : IDispatcher, IDisposable
     readonly BlockingCollection<Action> queue = new();
     readonly List<string> said = new();
     readonly Thread thread;
-    readonly ActivityListener listener;
+    readonly HttpRequests listener;
     IMauiContext context = null!;
+    // What a phone does with an exception that the app leaves unhandled: the app stops.
+    Exception? crash;
     Shell shell = null!;
     // Queued actions, HTTP requests and delayed dispatches not yet done, and a count of every change.
     int busy, changes;
 
     public Phone()
     {
-        listener = new ActivityListener
-        {
-            ShouldListenTo = source => source.Name == "System.Net.Http",
-            Sample = (ref ActivityCreationOptions<ActivityContext> _) => ActivitySamplingResult.AllData,
-            ActivityStarted = _ => Busy(1),
-            ActivityStopped = _ => Busy(-1)
-        };
-        ActivitySource.AddActivityListener(listener);
+        listener = new HttpRequests(this);
         thread = new Thread(() =>
         {
             Provider.Current = this;
@@ -51,7 +47,7 @@ public sealed class Phone : IDispatcher, IDisposable
             foreach (var action in queue.GetConsumingEnumerable())
             {
                 try { action(); }
-                catch (Exception e) { Console.Error.WriteLine(e); }
+                catch (Exception e) { crash ??= e; }
                 Busy(-1);
             }
         }) { IsBackground = true };
@@ -228,13 +224,15 @@ public sealed class Phone : IDispatcher, IDisposable
     {
         var done = new TaskCompletionSource<T>();
         Dispatch(() => { try { done.SetResult(func()); } catch (Exception e) { done.SetException(e); } });
-        return done.Task.GetAwaiter().GetResult();
+        T result = done.Task.GetAwaiter().GetResult();
+        return crash == null ? result : throw new InvalidOperationException("the app stopped on an unhandled exception", crash);
     }
 
     public bool IsDispatchRequired => Thread.CurrentThread != thread;
 
     public bool Dispatch(Action action)
     {
+        if (queue.IsAddingCompleted) return false;
         Busy(1);
         queue.Add(action);
         return true;
@@ -253,6 +251,21 @@ public sealed class Phone : IDispatcher, IDisposable
     {
         listener.Dispose();
         queue.CompleteAdding();
+    }
+
+    // Every HTTP request from its start on the caller's thread until its response is read.
+    sealed class HttpRequests(Phone phone) : EventListener
+    {
+        protected override void OnEventSourceCreated(EventSource source)
+        {
+            if (source.Name == "System.Net.Http") EnableEvents(source, EventLevel.Informational);
+        }
+
+        protected override void OnEventWritten(EventWrittenEventArgs e)
+        {
+            if (e.EventName == "RequestStart") phone.Busy(1);
+            if (e.EventName == "RequestStop") phone.Busy(-1);
+        }
     }
 
     sealed class Provider : IDispatcherProvider
