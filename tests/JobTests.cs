@@ -1,0 +1,119 @@
+// One test for each job, driving the app through the device stand-in with the commands a user types.
+namespace _2020Election.Tests;
+
+[Collection("app")]
+public class JobTests(StubService stub)
+{
+    [Fact]
+    public void J1StartShowsTheTitlePageAndGivesTheMenuHeaderItsLogoAndColours()
+    {
+        using var phone = new Phone();
+
+        Assert.Equal("""
+            //MainPage
+            image: myanmar_logo.png
+            **ပြည်ထောင်စုသမ္မတမြန်မာနိုင်ငံတော်**
+            **ပြည်ထောင်စုရွေးကောက်ပွဲကော်မရှင်**
+            **၂၀၂၀ ပြည့်နှစ် ပါတီစုံဒီမိုကရေစီအထွေထွေရွေးကောက်ပွဲတွင် ဖြစ်ပွားခဲ့သည့်**
+            **မဲမသမာမှုနှင့်တရားမဲ့ပြုကျင့်မှုများအပေါ် စုံစမ်းစစ်ဆေးတွေ့ရှိချက်များ**
+            picker: *Select Language | English | Myanmar
+            """, phone.Show().TrimEnd());
+        var shell = Shell.Current;
+        Assert.Equal(new Uri(stub.Url + "images/logo.png"), ((UriImageSource)shell.FindByName<Image>("logoImage").Source).Uri);
+        Assert.Equal(Color.FromArgb("#002E63"), shell.FindByName<Border>("imageBorder").BackgroundColor);
+        Assert.Equal(Color.FromArgb("#7C0A02"), shell.FindByName<Label>("footer_label").BackgroundColor);
+        Assert.Equal(Color.FromArgb("#F5F5F5"), shell.FindByName<Label>("footer_label").TextColor);
+    }
+
+    [Fact]
+    public void J2ChoosingALanguageFillsTheMenuAndShowsTheContentsPage()
+    {
+        using var phone = new Phone();
+
+        Assert.Equal(phone.Show(), phone.Send("pick Select Language"));
+        Assert.Equal("""
+            //content_0_lang_en
+            **Contents**
+            • | Introduction
+            • | Findings
+            • | Procedures
+            • | Conclusion
+            """, phone.Send("pick English").TrimEnd());
+        Assert.Equal($"""
+            menu
+            image: {stub.Url}images/logo.png
+            picker: *English | Myanmar
+            • | Introduction
+            • | Findings
+            • | Procedures
+            • | Conclusion
+            Sample Vote Authority © 2024
+            """, phone.Send("menu").TrimEnd());
+    }
+
+    [Fact]
+    public void J3AChapterShowsEveryKindOfContent()
+    {
+        using var phone = new Phone();
+        phone.Send("pick English");
+
+        Assert.Equal($"""
+            //content_2_lang_en
+            **Findings**
+            The review looked at every station in one district. [1]
+            Most stations opened on time and kept full records. [2] [3]
+            Chart 1: opening times
+            image: {stub.Url}images/chart-1.png
+            image: {stub.Url}images/chart-2.png
+            Chart 2: records checked
+            **Voter lists were on display.**
+            **Ballot boxes were sealed.**
+            1. | Staff by station:
+                **Station** | **Staff**
+                North | 4
+            2. | Steps after closing:
+                (a) | Ballots were counted in public. [4]
+            **District** | **Stations** | **Complaints**
+            South | 12
+            North | 9 | 1
+            [Previous] tooltip: Introduction
+            [Next] tooltip: Procedures
+            """, phone.Send("tap Findings").TrimEnd());
+    }
+
+    [Fact]
+    public void J4AFootnoteMarkerShowsItsTextInAnAlert()
+    {
+        using var phone = new Phone();
+        phone.Send("pick English");
+        phone.Send("tap Findings");
+
+        Assert.StartsWith("alert: 3: Records were checked twice. [OK]\n//content_2_lang_en\n", phone.Send("tap [3]"));
+        Assert.StartsWith("alert: 4: Observers could watch the count. [OK]\n", phone.Send("tap [4]"));
+    }
+
+    [Fact]
+    public void J5NextAndPreviousShowTheNeighboursAndListTheSectionsOnce()
+    {
+        using var phone = new Phone();
+        phone.Send("pick English");
+        string procedures = phone.Send("tap Procedures");
+
+        Assert.Contains("• | Counting the votes\n", procedures);
+        Assert.StartsWith("//content_4_lang_en\n**Counting the votes**\n", phone.Send("tap Next"));
+        Assert.Equal(procedures, phone.Send("tap Previous"));
+    }
+
+    [Fact]
+    public void J6SwitchingTheLanguageInTheMenuShowsTheSameChapterInIt()
+    {
+        using var phone = new Phone();
+        phone.Send("pick English");
+        phone.Send("tap Findings");
+        phone.Send("menu");
+
+        Assert.StartsWith("//content_2_lang_my\n**တွေ့ရှိချက်များ**\nစာပိုဒ် ၁ [1]\n", phone.Send("pick Myanmar"));
+        Assert.Contains("picker: English | *Myanmar\n• | နိဒါန်း\n• | တွေ့ရှိချက်များ\n", phone.Send("menu"));
+        Assert.StartsWith("//content_5_lang_my\n**နိဂုံး**\n", phone.Send("tap နိဂုံး"));
+    }
+}
