@@ -92,8 +92,8 @@ public partial class ContentsPage : ContentPage
 
     private async Task LoadData()
     {
-		// App.TitleId must already hold a numeric id here, or int.Parse throws.
 		titleStackLayout.Children.Clear();
+		// App.TitleId must already hold a numeric id here, or int.Parse throws.
 		LoadViews.LoadTitles(App.Titles, int.Parse(App.TitleId), Lang, titleStackLayout);
 
 		// Title is assigned before Contents, so the heading and buttons update before the body is
