@@ -214,10 +214,16 @@ public sealed class Phone : IDispatcher, IDisposable
     // Idle: nothing queued or in flight, and nothing changed for a short while.
     void WaitIdle()
     {
-        var quiet = Stopwatch.StartNew();
-        for (int seen = -1; quiet.ElapsedMilliseconds < 150; Thread.Sleep(10))
-            if (Volatile.Read(ref busy) > 0 || Interlocked.Exchange(ref seen, Volatile.Read(ref changes)) != changes)
+        int seen = -1;
+        for (var quiet = Stopwatch.StartNew(); quiet.ElapsedMilliseconds < 150; Thread.Sleep(10))
+        {
+            int now = Volatile.Read(ref changes);
+            if (Volatile.Read(ref busy) > 0 || now != seen)
+            {
+                seen = now;
                 quiet.Restart();
+            }
+        }
     }
 
     T Invoke<T>(Func<T> func)
