@@ -1,6 +1,7 @@
 // Stand-in for the report web service that the app reads at App.api_url. It answers only the calls
 // that the app makes, each computed from the sample report in data.json; any other path is a file
 // under wwwroot, else 404. Start: dotnet run --project stubs/api -- --urls http://127.0.0.1:5080
+using System.Diagnostics.CodeAnalysis;
 using System.Text.Json.Nodes;
 
 await StubApi.Build(args).RunAsync();
@@ -13,6 +14,7 @@ public static class StubApi
         var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")))!;
         var languages = data["languages"]!.AsArray().OrderBy(l => (decimal)l!["sort_order"]!).ToList();
         var codes = languages.Select(l => (string)l!["code"]!).ToHashSet();
+        bool Known([NotNullWhen(true)] string? lang) => lang != null && codes.Contains(lang);
         var titles = data["titles"]!.AsArray();
         var contents = data["contents"]!.AsArray();
 
@@ -40,12 +42,12 @@ public static class StubApi
         {
             ["languages"] = new JsonObject(languages.Select(l => KeyValuePair.Create((string)l!["code"]!, (JsonNode?)l.DeepClone())))
         });
-        app.MapGet("/api/titles", (string? lang) => lang == null || !codes.Contains(lang) ? Results.NotFound()
+        app.MapGet("/api/titles", (string? lang) => !Known(lang) ? Results.NotFound()
             : Results.Json(new JsonObject { ["titles"] = new JsonArray(order.Select(t => Localize(t, lang)).ToArray()) }));
         app.MapGet("/api/title/{id:int}", (int id, string? lang) =>
         {
             int i = order.FindIndex(t => (int)t["id"]! == id);
-            if (i < 0 || lang == null || !codes.Contains(lang)) return Results.NotFound();
+            if (i < 0 || !Known(lang)) return Results.NotFound();
             var title = Localize(order[i], lang)!;
             title["previous_title"] = i > 0 ? Localize(order[i - 1], lang) : null;
             title["next_title"] = i < order.Count - 1 ? Localize(order[i + 1], lang) : null;
@@ -53,7 +55,7 @@ public static class StubApi
         });
         app.MapGet("/api/title/{id:int}/contents", (int id, string? lang) =>
         {
-            if (!order.Any(t => (int)t["id"]! == id) || lang == null || !codes.Contains(lang)) return Results.NotFound();
+            if (!order.Any(t => (int)t["id"]! == id) || !Known(lang)) return Results.NotFound();
             var answer = new JsonObject();
             foreach (var content in BySortOrder(contents.Where(c => (int)c!["title_id"]! == id)))
             {
