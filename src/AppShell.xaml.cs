@@ -13,8 +13,17 @@ namespace _2020Election
         {
             Shell.Current.FlyoutIsPresented = false;
             Language selectedLanguage = (sender as Picker).SelectedItem as Language;
-            // A null result leaves the existing menu entries untouched.
-            App.Titles = await Models.Title.LoadTitles(App.api_url, selectedLanguage.Code);
+            // A null result leaves the existing menu entries untouched, and so does a network
+            // error, of which the user is told.
+            try
+            {
+                App.Titles = await Models.Title.LoadTitles(App.api_url, selectedLanguage.Code);
+            }
+            catch (HttpRequestException)
+            {
+                await DisplayAlert("Error", "The report could not be loaded.", "OK");
+                return;
+            }
             if (App.Titles != null)
             {
                 flyout_item.Items.Clear();

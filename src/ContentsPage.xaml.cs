@@ -99,7 +99,16 @@ public partial class ContentsPage : ContentPage
 		// Title is assigned before Contents, so the heading and buttons update before the body is
 		// rebuilt.
 		Title = await Title.LoadTitle(App.api_url, TitleID, lang);
-		Contents = await Models.Content.LoadContents(App.api_url, TitleID, lang);
+		// LoadContents lets a network error through, and nothing awaits this task, so the user is
+		// told here.
+		try
+		{
+			Contents = await Models.Content.LoadContents(App.api_url, TitleID, lang);
+		}
+		catch (HttpRequestException)
+		{
+			await DisplayAlert("Error", "The report could not be loaded.", "OK");
+		}
 	}
     private async Task LoadTitleData()
 	{

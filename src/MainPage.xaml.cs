@@ -20,9 +20,19 @@ namespace _2020Election
         private async void Load()
         {
             // Settings must load before the logo, border and footer lines below, which index it by
-            // key.
-            App.Settings = await Setting.LoadSettings(App.api_url);
-            App.Languages = await Language.LoadLanguages(App.api_url);
+            // key. If either can't be had, the device being offline or the service failing, the user
+            // is told and the title page stays without languages.
+            try
+            {
+                App.Settings = await Setting.LoadSettings(App.api_url);
+                App.Languages = await Language.LoadLanguages(App.api_url);
+            }
+            catch (HttpRequestException) { }
+            if (App.Settings == null || App.Languages == null)
+            {
+                await DisplayAlert("Error", "The report could not be loaded.", "OK");
+                return;
+            }
             ObservableCollection<Language> languages = new ObservableCollection<Language>();
             // The flyout list gets the languages without the placeholder entry, so it holds only
             // real choices.

@@ -25,6 +25,28 @@ public class JobTests(StubService stub)
         Assert.Equal(Color.FromArgb("#F5F5F5"), shell.FindByName<Label>("footer_label").TextColor);
     }
 
+    // The service answers 404 under a path it doesn't have, and nothing answers once it is stopped.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public async Task J1WithoutTheReportTheStartSaysSoAndStaysOnTheTitlePage(bool serviceDown)
+    {
+        string url = stub.Url + "none/";
+        if (serviceDown)
+        {
+            await using var api = StubService.Own();
+            await api.StartAsync();
+            url = api.Urls.First() + "/";
+            await api.StopAsync();
+        }
+        // A fresh start, as on a phone: nothing is loaded yet.
+        App.Settings = null;
+        App.Languages = null;
+        using var phone = StartAt(url);
+
+        Assert.StartsWith("alert: Error: The report could not be loaded. [OK]\n//MainPage\n", phone.Show());
+    }
+
     [Fact]
     public void J2ChoosingALanguageFillsTheMenuAndShowsTheContentsPage()
     {
@@ -82,6 +104,20 @@ public class JobTests(StubService stub)
     }
 
     [Fact]
+    public async Task J3AndJ6WhenTheServiceGoesDownAChapterOrALanguageSaysSo()
+    {
+        await using var api = StubService.Own();
+        await api.StartAsync();
+        using var phone = StartAt(api.Urls.First() + "/");
+        phone.Send("pick English");
+        await api.StopAsync();
+
+        Assert.StartsWith("alert: Error: The report could not be loaded. [OK]\n//content_2_lang_en\n", phone.Send("tap Findings"));
+        phone.Send("menu");
+        Assert.StartsWith("alert: Error: The report could not be loaded. [OK]\n//content_2_lang_en\n", phone.Send("pick Myanmar"));
+    }
+
+    [Fact]
     public void J4AFootnoteMarkerShowsItsTextInAnAlert()
     {
         using var phone = new Phone();
@@ -115,5 +151,13 @@ public class JobTests(StubService stub)
         Assert.StartsWith("//content_2_lang_my\n**တွေ့ရှိချက်များ**\nစာပိုဒ် ၁ [1]\n", phone.Send("pick Myanmar"));
         Assert.Contains("picker: English | *Myanmar\n• | နိဒါန်း\n• | တွေ့ရှိချက်များ\n", phone.Send("menu"));
         Assert.StartsWith("//content_5_lang_my\n**နိဂုံး**\n", phone.Send("tap နိဂုံး"));
+    }
+
+    // Starts the app at another address than the shared service's.
+    Phone StartAt(string url)
+    {
+        Environment.SetEnvironmentVariable("API_URL", url);
+        try { return new Phone(); }
+        finally { Environment.SetEnvironmentVariable("API_URL", stub.Url); }
     }
 }

@@ -57,6 +57,7 @@ public class RuleTests(StubService stub)
     [Theory]
     [InlineData("{\"caption_position\":\"top\"}", true)]
     [InlineData("{\"caption_position\":\"bottom\"}", false)]
+    [InlineData(" ", false)]
     public async Task AddImagePutsTheCaptionAboveOnlyWhenTheOptionSaysTop(string option, bool captionFirst)
     {
         App.Settings = await Setting.LoadSettings(stub.Url);

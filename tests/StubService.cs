@@ -6,7 +6,10 @@ namespace _2020Election.Tests;
 
 public sealed class StubService : IAsyncLifetime
 {
-    readonly WebApplication api = StubApi.Build(["--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default", "Warning"]);
+    readonly WebApplication api = Own();
+
+    /// <summary>A service of a test's own on a free loopback port, which the test may stop while the app runs.</summary>
+    public static WebApplication Own() => StubApi.Build(["--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default", "Warning"]);
 
     public string Url { get; private set; } = "";
 

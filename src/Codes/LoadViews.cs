@@ -132,7 +132,7 @@ namespace _2020Election.Codes
 
         /// <summary>
         /// The caption goes below the image unless Option deserializes to CaptionPosition "top". A
-        /// null Option keeps the default ImageOption.
+        /// null or blank Option keeps the default ImageOption.
         /// </summary>
         public static void AddImage(Models.Content image, StackLayout slayout)
         {
@@ -145,7 +145,7 @@ namespace _2020Election.Codes
             ImageOption imageOption = new ImageOption();
             if (image.Option != null)
             {
-                imageOption = JsonConvert.DeserializeObject<ImageOption>(image.Option);
+                imageOption = JsonConvert.DeserializeObject<ImageOption>(image.Option) ?? imageOption;
             }
             Microsoft.Maui.Controls.Image img = new Microsoft.Maui.Controls.Image();
             Label captionLabel = new Label();

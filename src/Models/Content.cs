@@ -39,7 +39,7 @@ namespace _2020Election.Models
         /// </summary>
         static internal async Task<Dictionary<string, Content>> LoadContents(string api_url, string title_id, string lang)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             // api_url must end with a slash, since the path is appended directly.
             Uri requestUri = new Uri($"{api_url}api/title/{title_id}/contents?lang={lang}");
             HttpRequestMessage request = new HttpRequestMessage()

@@ -45,7 +45,7 @@ namespace _2020Election.Models
         /// </summary>
         static internal async Task<Dictionary<string, Language>> LoadLanguages(string api_url)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             // api_url must end with a slash.
             Uri requestUri = new Uri(api_url + "api/languages");
             HttpRequestMessage request = new HttpRequestMessage()
@@ -60,8 +60,8 @@ namespace _2020Election.Models
                 {
                     string content = await response.Content.ReadAsStringAsync();
                     ResponseObject responseObject = JsonConvert.DeserializeObject<ResponseObject>(content);
-                    // A successful response without languages also returns null; MainPage reads
-                    // Values straight away.
+                    // A successful response without languages also returns null, which MainPage
+                    // reports to the user.
                     if (responseObject.Languages != null)
                     {
                         return responseObject.Languages;

@@ -19,7 +19,7 @@ namespace _2020Election.Models
         /// </summary>
         public static async Task<Dictionary<string, Setting>?> LoadSettings(string api_url)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             // api_url is joined by plain concatenation, so it must end with a slash or the path
             // will merge into the host or last segment.

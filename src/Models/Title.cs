@@ -33,7 +33,7 @@ namespace _2020Election.Models
         /// </summary>
         internal static async Task<List<Title>?> LoadTitles(string api_url, string lang)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             // lang is concatenated unescaped, so it must already be safe to put in a query string.
             Uri uri = new Uri(api_url + "api/titles?lang=" + lang);
@@ -69,7 +69,7 @@ namespace _2020Election.Models
         /// </summary>
         internal static async Task<Title?> LoadTitle(string api_url, string title_id, string lang)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             // Expects api_url to end with a slash, as the other loaders do.
             Uri uri = new Uri($"{api_url}api/title/{title_id}?lang={lang}");

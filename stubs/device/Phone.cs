@@ -67,12 +67,16 @@ public sealed class Phone : IDispatcher, IDisposable
         WaitIdle();
     }
 
-    /// <summary>The screen as text: the route, then what it shows; the menu instead while it is open.</summary>
+    /// <summary>
+    /// The screen as text: the alerts shown since the last look, the route, then what it shows; the
+    /// menu instead while it is open.
+    /// </summary>
     public string Show() => Invoke(() =>
     {
-        var lines = shell.FlyoutIsPresented
+        var lines = said.Concat(shell.FlyoutIsPresented
             ? MenuRoots().SelectMany(Lines).Prepend("menu")
-            : Lines(shell.CurrentPage).Prepend(shell.CurrentState.Location.ToString());
+            : Lines(shell.CurrentPage).Prepend(shell.CurrentState.Location.ToString())).ToList();
+        said.Clear();
         return string.Concat(lines.Select(line => line + "\n"));
     });
 
@@ -91,8 +95,7 @@ public sealed class Phone : IDispatcher, IDisposable
         });
         if (refusal != null) return refusal + "\n";
         WaitIdle();
-        string alerts = Invoke(() => { var text = string.Concat(said.Select(line => line + "\n")); said.Clear(); return text; });
-        return alerts + Show();
+        return Show();
     }
 
     string? Pick(string text)
