@@ -25,20 +25,13 @@ public class JobTests(StubService stub)
         Assert.Equal(Color.FromArgb("#F5F5F5"), shell.FindByName<Label>("footer_label").TextColor);
     }
 
-    // The service answers 404 under a path it doesn't have, and nothing answers once it is stopped.
+    // The service answers 404 under a path it doesn't have, or nothing answers at all.
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public async Task J1WithoutTheReportTheStartSaysSoAndStaysOnTheTitlePage(bool serviceDown)
+    public void J1WithoutTheReportTheStartSaysSoAndStaysOnTheTitlePage(bool serviceDown)
     {
-        string url = stub.Url + "none/";
-        if (serviceDown)
-        {
-            await using var api = StubService.Own();
-            await api.StartAsync();
-            url = api.Urls.First() + "/";
-            await api.StopAsync();
-        }
+        string url = serviceDown ? StubService.NothingListens() : stub.Url + "none/";
         // A fresh start, as on a phone: nothing is loaded yet.
         App.Settings = null;
         App.Languages = null;

@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using _2020Election.Models;
 
 namespace _2020Election.Tests;
@@ -19,10 +17,7 @@ public class LoaderTests(StubService stub)
     [Fact]
     public async Task WhenNothingListensLoadTitleGivesNullAndLoadSettingsThrows()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        string nothing = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
-        listener.Stop();
+        string nothing = StubService.NothingListens();
 
         Assert.Null(await Title.LoadTitle(nothing, "1", "en"));
         await Assert.ThrowsAsync<HttpRequestException>(() => Setting.LoadSettings(nothing));
