@@ -36,14 +36,14 @@ namespace _2020Election
             ObservableCollection<Language> languages = new ObservableCollection<Language>();
             // The flyout list gets the languages without the placeholder entry, so it holds only
             // real choices.
-            ObservableCollection<Language> languages1 = new ObservableCollection<Language>();
+            ObservableCollection<Language> flyout_languages = new ObservableCollection<Language>();
             // Placeholder at index 0 has no Code; OnLanguageSelected relies on that null Code to
             // ignore it.
             languages.Add(new Language() { Name = "Select Language" });
             foreach (Language language in App.Languages.Values)
             {
                 languages.Add(language);
-                languages1.Add(language);
+                flyout_languages.Add(language);
             }
             language_picker.ItemsSource = languages;
             language_picker.ItemDisplayBinding = new Binding("Name");
@@ -52,7 +52,7 @@ namespace _2020Election
             language_picker.SelectedIndex = 0;
 
             flyout_language_picker = (Application.Current.MainPage.FindByName("language_picker") as Picker);
-            flyout_language_picker.ItemsSource = languages1;
+            flyout_language_picker.ItemsSource = flyout_languages;
             flyout_language_picker.ItemDisplayBinding = new Binding("Name");
 
             var logoImage = Application.Current.MainPage.FindByName("logoImage") as Image;

@@ -54,7 +54,7 @@ namespace _2020Election.Codes
                     // incremented only after the second SetRow.
                     titleGrid.RowDefinitions.Add(new RowDefinition());
 
-                    Label titleLabel1 = new Label()
+                    Label bulletLabel = new Label()
                     {
                         TextColor = Color.FromArgb(App.Settings["body-font-color"].Value),
                         TextType = TextType.Html,
@@ -65,9 +65,9 @@ namespace _2020Election.Codes
                         Margin = new Thickness(10, 5, 10, 5)
                     };
 
-                    titleGrid.SetColumn(titleLabel1, 0);
-                    titleGrid.SetRow(titleLabel1, i);
-                    titleGrid.Add(titleLabel1);
+                    titleGrid.SetColumn(bulletLabel, 0);
+                    titleGrid.SetRow(bulletLabel, i);
+                    titleGrid.Add(bulletLabel);
 
                     titleGrid.SetColumn(titleLabel, 1);
                     titleGrid.SetRow(titleLabel, i++);
