@@ -413,7 +413,7 @@ namespace _2020Election.Codes
                     // The column count is the widest body row. For example, body rows with 2, 4
                     // and 3 cells give 4 columns. Header cells are not counted, so extra th cells
                     // fall outside the defined columns.
-                    int table_columns_temp = 0;
+                    int row_columns = 0;
                     foreach (DataTable celldata in datatable_content.DataTables!)
                     {
                         if (celldata.tag == "td")
@@ -421,14 +421,14 @@ namespace _2020Election.Codes
                             if (celldata.Parent_id == data.Id.ToString())
                             {
                                 data.datacells.Add(celldata);
-                                table_columns_temp++;
+                                row_columns++;
                             }
                         }
                     }
 
-                    if (table_columns_temp > table_columns)
+                    if (row_columns > table_columns)
                     {
-                        table_columns = table_columns_temp;
+                        table_columns = row_columns;
                     }
 
                 }
@@ -455,14 +455,13 @@ namespace _2020Election.Codes
                 grid.ColumnDefinitions.Add(new ColumnDefinition(GridLength.Auto));
             }
 
-            // counter runs on through the body rows after the header rows, so the body starts just
-            // below the header in one grid.
-            int counter = 0;
+            // row_number runs on through the body rows after the header rows, so the body starts
+            // just below the header in one grid.
+            int row_number = 0;
 
             foreach (DataTable row in theadRows)
             {
-                // Despite its name, row_index is the column index of the cell within its row.
-                int row_index = 0;
+                int column_index = 0;
                 foreach (DataTable cell in row.datacells!)
                 {
                     Label label = new Label()
@@ -479,19 +478,19 @@ namespace _2020Election.Codes
                         TextColor = Color.FromArgb(App.Settings["body-font-color"].Value),
                     };
                     
-                    grid.SetRow(label, counter);
-                    grid.SetColumn(label, row_index);
+                    grid.SetRow(label, row_number);
+                    grid.SetColumn(label, column_index);
                     
                     grid.Children.Add(label);
-                    row_index++;
+                    column_index++;
 
                 }
-                counter++;
+                row_number++;
             }
 
             foreach (DataTable row in tbodyRows)
             {
-                int row_index = 0;
+                int column_index = 0;
                 foreach (DataTable cell in row.datacells!)
                 {
                     Label label = new Label()
@@ -506,14 +505,14 @@ namespace _2020Election.Codes
                         LineHeight = 1.8,
                     };
 
-                    grid.SetRow(label, counter);
-                    grid.SetColumn(label, row_index);
+                    grid.SetRow(label, row_number);
+                    grid.SetColumn(label, column_index);
                     
                     grid.Children.Add(label);
-                    row_index++;
+                    column_index++;
 
                 }
-                counter++;
+                row_number++;
             }
 
             // The scroller is horizontal so wide tables can scroll sideways instead of squeezing
