@@ -40,14 +40,11 @@ namespace _2020Election.Codes
                     titleLabel.FontFamily = "NamKhone";
                     titleLabel.Margin = new Thickness(20, 5, 20, 5);
 
-                    Dictionary<string, object> options = new Dictionary<string, object>();
-                    options.Add("title_id", title.Id.ToString());
-                    options.Add("lang", lang);
                     // The route string has to match a route registered in Shell. title and lang
                     // are captured per iteration, so each tap goes to its own title.
                     titleLabel.GestureRecognizers.Add(new TapGestureRecognizer()
                     {
-                        Command = new Command(async () => { await Shell.Current.GoToAsync($"//content_{title.Id.ToString()}_lang_{lang}"); })
+                        Command = new Command(async () => { await Shell.Current.GoToAsync($"//content_{title.Id}_lang_{lang}"); })
                     });
 
                     // One row is added per match. The bullet and the text both use row i, and i is
@@ -119,7 +116,7 @@ namespace _2020Election.Codes
 
                 footnoteSpan.GestureRecognizers.Add(new TapGestureRecognizer
                 {
-                    Command = new Command(async () => { await page.DisplayAlert($"{i.ToString()}", $"{footNote.Text}", "OK"); })
+                    Command = new Command(async () => { await page.DisplayAlert(i.ToString(), $"{footNote.Text}", "OK"); })
                 });
 
                 formattedString.Spans.Add(footnoteSpan);
@@ -279,7 +276,7 @@ namespace _2020Election.Codes
 
                             footnoteSpan.GestureRecognizers.Add(new TapGestureRecognizer
                             {
-                                Command = new Command(async () => { await page.DisplayAlert($"{footnoteIndex.ToString()}", $"{footNote.Text}", "OK"); })
+                                Command = new Command(async () => { await page.DisplayAlert(footnoteIndex.ToString(), $"{footNote.Text}", "OK"); })
                             });
 
                             formattedString.Spans.Add(footnoteSpan);
