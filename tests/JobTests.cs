@@ -5,7 +5,7 @@ namespace _2020Election.Tests;
 public class JobTests(StubService stub)
 {
     [Fact]
-    public void J1StartShowsTheTitlePageAndGivesTheMenuHeaderItsLogoAndColours()
+    public void StartShowsTheTitlePageAndGivesTheMenuHeaderItsLogoAndColours()
     {
         using var phone = new Phone();
 
@@ -29,7 +29,7 @@ public class JobTests(StubService stub)
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void J1WithoutTheReportTheStartSaysSoAndStaysOnTheTitlePage(bool serviceDown)
+    public void WithoutTheReportTheStartSaysSoAndStaysOnTheTitlePage(bool serviceDown)
     {
         string url = serviceDown ? StubService.NothingListens() : stub.Url + "none/";
         // A fresh start, as on a phone: nothing is loaded yet.
@@ -41,7 +41,7 @@ public class JobTests(StubService stub)
     }
 
     [Fact]
-    public void J2ChoosingALanguageFillsTheMenuAndShowsTheContentsPage()
+    public void ChoosingALanguageFillsTheMenuAndShowsTheContentsPage()
     {
         using var phone = new Phone();
 
@@ -67,7 +67,7 @@ public class JobTests(StubService stub)
     }
 
     [Fact]
-    public void J3AChapterShowsEveryKindOfContent()
+    public void AChapterShowsEveryKindOfContent()
     {
         using var phone = new Phone();
         phone.Send("pick English");
@@ -97,7 +97,7 @@ public class JobTests(StubService stub)
     }
 
     [Fact]
-    public async Task J3AndJ6WhenTheServiceGoesDownAChapterOrALanguageSaysSo()
+    public async Task WhenTheServiceGoesDownAChapterOrALanguageSaysSo()
     {
         await using var api = StubService.Own();
         await api.StartAsync();
@@ -111,7 +111,7 @@ public class JobTests(StubService stub)
     }
 
     [Fact]
-    public void J4AFootnoteMarkerShowsItsTextInAnAlert()
+    public void AFootnoteMarkerShowsItsTextInAnAlert()
     {
         using var phone = new Phone();
         phone.Send("pick English");
@@ -122,7 +122,7 @@ public class JobTests(StubService stub)
     }
 
     [Fact]
-    public void J5NextAndPreviousShowTheNeighboursAndListTheSectionsOnce()
+    public void NextAndPreviousShowTheNeighboursAndListTheSectionsOnce()
     {
         using var phone = new Phone();
         phone.Send("pick English");
@@ -134,7 +134,7 @@ public class JobTests(StubService stub)
     }
 
     [Fact]
-    public void J6SwitchingTheLanguageInTheMenuShowsTheSameChapterInIt()
+    public void SwitchingTheLanguageInTheMenuShowsTheSameChapterInIt()
     {
         using var phone = new Phone();
         phone.Send("pick English");
